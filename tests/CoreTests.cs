@@ -55,6 +55,17 @@ namespace Patterns4Net.Tests
             public int Arithmetic() { return counter + 1; }
             public int RequiresThenConstant(int x) { Contract.Requires(x > 0); return 42; }
             public int RequiresThenParameter(int x) { Contract.Requires(x > 0); return x; }
+            public int LongBranch()
+            {
+                if (counter != 0)
+                {
+                    Console.WriteLine("a"); Console.WriteLine("b"); Console.WriteLine("c"); Console.WriteLine("d");
+                    Console.WriteLine("e"); Console.WriteLine("f"); Console.WriteLine("g"); Console.WriteLine("h");
+                    Console.WriteLine("i"); Console.WriteLine("j"); Console.WriteLine("k"); Console.WriteLine("l");
+                    Console.WriteLine("m");
+                }
+                return 42;
+            }
         }
 
         private class WritableField
@@ -96,6 +107,7 @@ namespace Patterns4Net.Tests
         [InlineData("Arithmetic", false)]
         [InlineData("RequiresThenConstant", true)]
         [InlineData("RequiresThenParameter", false)]
+        [InlineData("LongBranch", false)]
         public void HasMinimalImplementationJudgesTheBody(string method, bool valid)
         {
             var result = new HasMinimalImplementation().Check(Cecil.Type(typeof(Methods)).Methods.Single(m => m.Name == method));

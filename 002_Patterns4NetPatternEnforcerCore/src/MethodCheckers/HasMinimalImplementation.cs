@@ -45,6 +45,7 @@ namespace Patterns4Net.PatternEnforcer.Core.MethodCheckers
             var notAllowedInstructions = new[]
                                              {
                                                  OpCodes.Break,
+                                                 OpCodes.Brfalse,
                                                  OpCodes.Brfalse_S,
                                                  OpCodes.Brtrue,
                                                  OpCodes.Brtrue_S,
