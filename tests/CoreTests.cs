@@ -55,6 +55,7 @@ namespace Patterns4Net.Tests
             public int Arithmetic() { return counter + 1; }
             public int RequiresThenConstant(int x) { Contract.Requires(x > 0); return 42; }
             public int RequiresThenParameter(int x) { Contract.Requires(x > 0); return x; }
+            // The block is over 127 bytes of IL, so the compiler branches past it with brfalse, not brfalse.s.
             public int LongBranch()
             {
                 if (counter != 0)
