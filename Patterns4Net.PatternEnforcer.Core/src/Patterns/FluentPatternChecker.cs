@@ -150,8 +150,8 @@ namespace Patterns4Net.PatternEnforcer.Core.Patterns
             /// </summary>
             public override TypeSelector Checker(Func<TPattern, IChecker<TypeDefinition>> createChecker)
             {
-                var methodChecker = new MemberChecker<TypeDefinition>(GetTypeToBeChecked, createChecker);
-                Parent.typeCheckers.Add(methodChecker);
+                var typeChecker = new MemberChecker<TypeDefinition>(GetTypeToBeChecked, createChecker);
+                Parent.typeCheckers.Add(typeChecker);
                 return this;
             }
         }
@@ -209,8 +209,7 @@ namespace Patterns4Net.PatternEnforcer.Core.Patterns
 
             public TypeMethodsSelector Checker<TChecker>() where TChecker : IChecker<MethodDefinition>, new()
             {
-                var checker = new TChecker();
-                return Checker(checker);
+                return Checker(new TChecker());
             }
 
             public TypeMethodsSelector Checker(IChecker<MethodDefinition> checker)
@@ -349,10 +348,10 @@ namespace Patterns4Net.PatternEnforcer.Core.Patterns
                 builder.AddChildResult(checkerForOtherPattern.Check(otherPattern));
             }
 
-            foreach (var classCheckerExtension in typeCheckers)
+            foreach (var typeChecker in typeCheckers)
             {
-                var type = classCheckerExtension.GetTypeToBeChecked(pattern);
-                var checker = classCheckerExtension.CreateChecker(pattern);
+                var type = typeChecker.GetTypeToBeChecked(pattern);
+                var checker = typeChecker.CreateChecker(pattern);
                 builder.AddChildResult(checker.Check(type));
             }
 
