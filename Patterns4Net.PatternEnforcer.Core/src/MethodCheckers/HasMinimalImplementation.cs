@@ -85,11 +85,7 @@ namespace Patterns4Net.PatternEnforcer.Core.MethodCheckers
 
         private static bool ContainsForbiddenInstruction(IEnumerable<Instruction> instructions, OpCode[] forbidden)
         {
-            return
-                instructions.Any(
-                                 (Instruction i) =>
-                                 forbidden.Any(
-                                               (notAllowed) => notAllowed == i.OpCode));
+            return instructions.Any(i => forbidden.Any(notAllowed => notAllowed == i.OpCode));
         }
 
         /// <summary>
